@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Data;
-using System.Windows.Resources;
 using System.Windows;
 
 namespace PeopleGroup.Util.Converters
