@@ -12,7 +12,10 @@ namespace PeopleGroup.GoogleApi
 {
     public class GoogleApi
     {
-
+        /// <summary>
+        /// The address of the server that the three requests go to.
+        /// </summary>
+        public static String Server = "https://www.google.com";
 
         /// <summary>
         /// Credentials and fields are form-encoded with escaped values, e.g.
@@ -36,7 +39,7 @@ namespace PeopleGroup.GoogleApi
 
             // The encoded fields go in the query string; the UTF-8 bytes built below are never
             // written to a request body.
-            var request = WebRequest.Create("https://www.google.com/accounts/ClientLogin?" + builder);
+            var request = WebRequest.Create(Server + "/accounts/ClientLogin?" + builder);
             request.Method = "POST";
             request.ContentType = "application/x-www-form-urlencoded";
 
@@ -88,7 +91,7 @@ namespace PeopleGroup.GoogleApi
         {
             // One request with max-results=10000 is all that is fetched; contacts beyond that are
             // not requested.
-            var request = WebRequest.Create("https://www.google.com/m8/feeds/contacts/default/full?max-results=10000");
+            var request = WebRequest.Create(Server + "/m8/feeds/contacts/default/full?max-results=10000");
             request.Headers["Authorization"] = "GoogleLogin " + auth;
             request.BeginGetResponse(delegate(IAsyncResult asyncRes)
             {
@@ -127,7 +130,7 @@ namespace PeopleGroup.GoogleApi
 
         public static void GetGroups(String auth, EventHandler<GroupEventArgs> callback)
         {
-            var request = WebRequest.Create("https://www.google.com/m8/feeds/groups/default/full");
+            var request = WebRequest.Create(Server + "/m8/feeds/groups/default/full");
             request.Headers["Authorization"] = "GoogleLogin " + auth;
             // The groups feed is asked for in version 3.0; the contacts feed sends no version
             // header.

@@ -236,8 +236,7 @@ namespace PeopleGroup.View
                         // contacts go into a group named "other".
                         if (Ggroups.ContainsKey(kvp.Key))
                         {
-                            gvm.addGoogleGroup(Ggroups[kvp.Key]);
-                            gvm.CopyToGroup(Ggroups[kvp.Key], kvp.Value);
+                            gvm.CopyToGroup(gvm.addGoogleGroup(Ggroups[kvp.Key]), kvp.Value);
                         }
                         else if (kvp.Key == "none")
                         {

@@ -149,12 +149,12 @@ namespace PeopleGroup.ViewMode
         }
 
         // 添加分组
-        public void addGoogleGroup(string name)
+        public string addGoogleGroup(string name)
         {
 
             // Unlike addGroup, an overlong name is cut to its first 20 characters and empty or
             // duplicate names add nothing and show no message; a name that only matches after
-            // truncation is treated as a duplicate.
+            // truncation is treated as a duplicate. Returns the name the group stands under.
             if (name.Length > 20)
             {
                 name = name.Substring(0, 20);
@@ -165,7 +165,7 @@ namespace PeopleGroup.ViewMode
                 // 判断分组名称是否重复
                 if (name == group.Name)
                 {
-                    return;
+                    return name;
                 }
             }
 
@@ -174,6 +174,7 @@ namespace PeopleGroup.ViewMode
 
             // 添加分组
             GroupList.Add(groups);
+            return name;
         }
 
 

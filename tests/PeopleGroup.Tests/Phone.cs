@@ -38,6 +38,19 @@ namespace PeopleGroup.Tests
 
         public static void Tap(string text, int nth = 0) => Device.Tap(Find(text, nth));
 
+        /// <summary>Runs the UI thread's work until the condition holds, while background threads answer.</summary>
+        public static void WaitFor(Func<bool> condition)
+        {
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition() && watch.ElapsedMilliseconds < 10000)
+            {
+                Device.Run();
+                System.Threading.Thread.Sleep(20);
+            }
+            Device.Run();
+            Assert.True(condition(), "timed out on\n" + string.Join("\n", Screen));
+        }
+
         public static void Type(string text, string typed) => Device.Type(Find(text), typed);
 
         /// <summary>Queues the answers, then taps.</summary>
