@@ -8,7 +8,7 @@ using System.Windows.Navigation;
 
 namespace System.Windows.Controls
 {
-    public enum SelectionMode { Single, Multiple, Extended }
+    public enum SelectionMode { Single, Multiple }
 
     public class Control : FrameworkElement { }
 
@@ -156,14 +156,11 @@ namespace System.Windows.Controls
 
 namespace System.Windows.Navigation
 {
-    public enum NavigationMode { New, Back }
-
     public class NavigationEventArgs : EventArgs
     {
-        public NavigationEventArgs(object content, Uri uri, NavigationMode mode) { Content = content; Uri = uri; NavigationMode = mode; }
+        public NavigationEventArgs(object content, Uri uri) { Content = content; Uri = uri; }
         public object Content { get; }
         public Uri Uri { get; }
-        public NavigationMode NavigationMode { get; }
     }
 
     public class NavigationFailedEventArgs : EventArgs
@@ -171,7 +168,6 @@ namespace System.Windows.Navigation
         public NavigationFailedEventArgs(Uri uri, Exception exception) { Uri = uri; Exception = exception; }
         public Uri Uri { get; }
         public Exception Exception { get; }
-        public bool Handled { get; set; }
     }
 
     public class NavigationContext

@@ -188,7 +188,7 @@ namespace Microsoft.Phone
                     Output.Write("> ");
                     dirty = false;
                 }
-                if (lines.TryTake(out var input1, 50)) { Do(input1.Trim()); dirty = true; }
+                if (lines.TryTake(out var typed, 50)) { Do(typed.Trim()); dirty = true; }
                 else if (lines.IsCompleted) Close();
             }
         }

@@ -50,7 +50,7 @@ namespace Microsoft.Phone.Controls
             {
                 var from = stack[stack.Count - 1];
                 stack.RemoveAt(stack.Count - 1);
-                Show(from, stack[stack.Count - 1], NavigationMode.Back);
+                Show(from, stack[stack.Count - 1]);
             });
         }
 
@@ -77,12 +77,12 @@ namespace Microsoft.Phone.Controls
                     page.NavigationContext.QueryString[Uri.UnescapeDataString(pair[0])] = pair.Length > 1 ? Uri.UnescapeDataString(pair[1]) : "";
             var from = stack.LastOrDefault();
             stack.Add(page);
-            Show(from, page, NavigationMode.New);
+            Show(from, page);
         }
 
-        void Show(PhoneApplicationPage from, PhoneApplicationPage to, NavigationMode mode)
+        void Show(PhoneApplicationPage from, PhoneApplicationPage to)
         {
-            var args = new NavigationEventArgs(to, to.Source, mode);
+            var args = new NavigationEventArgs(to, to.Source);
             from?.NavigatedFrom(args);
             Content = to;
             to.NavigatedTo(args);
