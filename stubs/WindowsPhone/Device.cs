@@ -52,7 +52,7 @@ namespace Microsoft.Phone
         {
             Closed = false;
             lines = new BlockingCollection<string>();
-            while (Dispatcher.Current.Pending) Dispatcher.Current.RunAll();
+            Dispatcher.Current.Clear();
             Guard(() => PhoneApplicationService.Current.Launch());
         }
 

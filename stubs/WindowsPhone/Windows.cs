@@ -225,6 +225,9 @@ namespace System.Windows.Threading
 
         internal bool Pending => !queue.IsEmpty;
 
+        /// <summary>Drops work that an app before this launch left queued.</summary>
+        internal void Clear() => queue.Clear();
+
         /// <summary>Runs what is queued, and what that queues, until nothing is left.</summary>
         internal bool RunAll()
         {
