@@ -161,12 +161,14 @@ namespace PeopleGroup.View
                 }
             }
 
-            // Changes are written onto edit_people before UpdatePeople runs, and they stay on it
-            // even if that call returns false.
+            // Only the new name goes onto edit_people, so UpdatePeople finds it by that name; the new
+            // e-mail and phone go in a People of their own, so the group's counts follow them.
             edit_people.Name = PeopleName.Text.Trim();
-            edit_people.Email = Email_Text.Text.Trim();
-            edit_people.Phone = phoneText.Text.Trim();
-            if (gvm.UpdatePeople(group_name, edit_people))
+            Model.People new_people = new Model.People();
+            new_people.Name = edit_people.Name;
+            new_people.Email = Email_Text.Text.Trim();
+            new_people.Phone = phoneText.Text.Trim();
+            if (gvm.UpdatePeople(group_name, new_people))
             {
                 NavigationContext.QueryString["people_name"] = edit_people.Name;
                 this.NavigationService.Navigate(new Uri("/View/GroupView.xaml?groupName=" + group_name, UriKind.Relative));

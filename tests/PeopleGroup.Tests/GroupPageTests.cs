@@ -61,11 +61,15 @@ namespace PeopleGroup.Tests
             Phone.Tap("Button: choose an e-mail address", "zed@x.org");
             Phone.Tap("Button: choose a phone number", "");
             Assert.Contains("TextBox phoneText: 999", Phone.Screen);
+            Phone.Type("TextBox phoneText", "");
             Phone.Type("TextBox PeopleName", "Zak");
             Phone.Tap("app bar save");
             Assert.Equal("GroupView", Phone.Page);
             Assert.Contains("Button: Zak", Phone.Screen);
-            Assert.Equal(("zed@x.org", "999"), gvm.getPeople("Family", "Zak") is People p ? (p.Email, p.Phone) : default);
+            Assert.Equal(("zed@x.org", ""), gvm.getPeople("Family", "Zak") is People p ? (p.Email, p.Phone) : default);
+            Phone.Tap("app bar home");
+            Assert.Contains("TextBlock Email_Num: 3", Phone.Screen);
+            Assert.Contains("TextBlock Phone_Num: 1", Phone.Screen);
         }
 
         [Fact]
