@@ -162,8 +162,7 @@ namespace System.Windows
         {
             Device.Output.WriteLine("MessageBox: " + (caption == "" ? "" : caption + ": ") + messageBoxText);
             if (button == MessageBoxButton.OK) return MessageBoxResult.OK;
-            Device.Output.Write("ok or cancel> ");
-            return Device.NextLine()?.Trim() == "ok" ? MessageBoxResult.OK : MessageBoxResult.Cancel;
+            return Device.Ask("ok or cancel")?.Trim() == "ok" ? MessageBoxResult.OK : MessageBoxResult.Cancel;
         }
     }
 }
