@@ -33,12 +33,12 @@ namespace PeopleGroup.Util
         {
             using(IsolatedStorageFile iso = IsolatedStorageFile.GetUserStoreForApplication())                
             {
-                // OpenOrCreate gives an empty file on first run, and deserializing an empty stream
-                // throws rather than reaching the empty-collection branch.
+                // OpenOrCreate gives an empty file on first run; an empty file, like one that a
+                // cut-short save leaves, reaches the empty-collection branch.
                 using(IsolatedStorageFileStream iss = iso.OpenFile("Groups.dat", System.IO.FileMode.OpenOrCreate))                    
                 {
                     var serializer = new XmlSerializer(typeof(ObservableCollection<Groups>));
-                    var obj = serializer.Deserialize(iss);
+                    var obj = iss.Length > 0 ? serializer.Deserialize(iss) : null;
                     if (obj != null && obj is ObservableCollection<Groups>)
                     {
                         return obj as ObservableCollection<Groups>;

@@ -1,3 +1,4 @@
+using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Windows.Controls;
 using Microsoft.Advertising.Mobile.UI;
@@ -21,6 +22,11 @@ namespace PeopleGroup.Tests
             Assert.Equal(6, Phone.Screen.Count(l => l.EndsWith("_Num: 0")));
             Assert.Contains("app bar About", Phone.Screen);
             Assert.IsType<AdControl>(((Grid)Device.Page.FindName("abPanel")).Children.Single());
+            // A save cut short leaves Groups.dat empty: the next launch lists no group instead of failing.
+            IsolatedStorageFile.GetUserStoreForApplication().CreateFile("Groups.dat").Dispose();
+            Phone.Start(firstRun: false);
+            Assert.Equal("MainPage", Phone.Page);
+            Assert.DoesNotContain(Phone.Screen, l => l.StartsWith("Button"));
         }
 
         [Fact]
