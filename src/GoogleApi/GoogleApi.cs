@@ -252,19 +252,16 @@ namespace PeopleGroup.GoogleApi
                     {
                         p.Phone = entry.Element(gd + "phoneNumber").Value;
                     }
-                    // Contacts with no group membership are collected under the key "none", and
-                    // only the first membership link counts, so a contact in several groups lands
-                    // in one.
-                    string groupstr = "none";
-                    if (entry.Element(contact + "groupMembershipInfo") != null)
+                    // Contacts with no group membership are collected under the key "none"; a
+                    // contact in several groups is put under each of them.
+                    foreach (string groupstr in entry.Elements(contact + "groupMembershipInfo").Select(m => m.Attribute("href").Value).DefaultIfEmpty("none"))
                     {
-                        groupstr = entry.Element(contact + "groupMembershipInfo").Attribute("href").Value;
+                        if (!dic.ContainsKey(groupstr))
+                        {
+                            dic[groupstr] = new List<People>();
+                        }
+                        dic[groupstr].Add(p);
                     }
-                    if (!dic.ContainsKey(groupstr))
-                    {
-                        dic[groupstr] = new List<People>();
-                    }
-                    dic[groupstr].Add(p);
                 }
             }
             return dic;

@@ -92,7 +92,8 @@ namespace GoogleServer
                     new XElement(Atom + "title", (string)contact.Attribute("name")));
                 if (contact.Attribute("email") != null) entry.Add(new XElement(Gd + "email", new XAttribute("rel", "http://schemas.google.com/g/2005#other"), new XAttribute("address", (string)contact.Attribute("email"))));
                 if (contact.Attribute("phone") != null) entry.Add(new XElement(Gd + "phoneNumber", new XAttribute("rel", "http://schemas.google.com/g/2005#mobile"), (string)contact.Attribute("phone")));
-                if (contact.Attribute("group") != null) entry.Add(new XElement(GContact + "groupMembershipInfo", new XAttribute("deleted", "false"), new XAttribute("href", groupId((string)contact.Attribute("group")))));
+                foreach (var group in ((string)contact.Attribute("group") ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                    entry.Add(new XElement(GContact + "groupMembershipInfo", new XAttribute("deleted", "false"), new XAttribute("href", groupId(group))));
                 feed.Add(entry);
             }
             return (200, feed.ToString());

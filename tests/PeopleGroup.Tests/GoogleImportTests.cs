@@ -56,7 +56,8 @@ namespace PeopleGroup.Tests
             Phone.WaitFor(() => Phone.Screen.Contains("Button: import groups"));
             Phone.Tap("Button: import groups");
             Phone.WaitFor(() => Phone.Page == "MainPage");
-            Assert.Equal(new[] { "Family", "Friends", "Works", "Table Tennis Club Me", "My Contacts", "other" }, gvm.GroupList.Select(g => g.Name));
+            Assert.Equal(new[] { "Family", "Friends", "Works", "My Contacts", "Table Tennis Club Me", "other" }, gvm.GroupList.Select(g => g.Name));
+            Assert.Equal(new[] { "Bob Stone", "Eve Black" }, gvm.getGroup("My Contacts").Peoples.Select(p => p.Name));
             Assert.Equal(new[] { "Carol White", "Dan Brown" }, gvm.getGroup("Table Tennis Club Me").Peoples.Select(p => p.Name));
             Assert.Equal(new[] { "Fay Green", "Gus Grey" }, gvm.getGroup("other").Peoples.Select(p => p.Name));
             Assert.Equal("555-0101;555-0102;555-0104;", gvm.getGroupPhone("Friends") + gvm.getGroupPhone("Table Tennis Club Me") + gvm.getGroupPhone("other"));
