@@ -69,6 +69,7 @@ namespace PeopleGroup.GoogleApi
                     // For an HTTP error the server's response body is passed on as the message;
                     // otherwise the exception text is.
                     var helper = e.Response != null ? new StreamReader(e.Response.GetResponseStream()).ReadToEnd() : e.Message;
+                    if (e.Response != null) e.Response.Close();
                     callback(null, new GroupEventArgs { Error = e, ErrorMessage = helper, IsError = true });
                 }
                 catch (Exception e)
@@ -111,6 +112,7 @@ namespace PeopleGroup.GoogleApi
                 catch (WebException e)
                 {
                     var helper = e.Response != null ? new StreamReader(e.Response.GetResponseStream()).ReadToEnd() : e.Message;
+                    if (e.Response != null) e.Response.Close();
                     callback(null, new GroupEventArgs { Error = e, ErrorMessage = helper, IsError = true });
                 }
                 catch (Exception e)
@@ -153,6 +155,7 @@ namespace PeopleGroup.GoogleApi
                 catch (WebException e)
                 {
                     var helper = e.Response != null ? new StreamReader(e.Response.GetResponseStream()).ReadToEnd() : e.Message;
+                    if (e.Response != null) e.Response.Close();
                     callback(null, new GroupEventArgs { Error = e, ErrorMessage = helper, IsError = true });
                 }
                 catch (Exception e)
