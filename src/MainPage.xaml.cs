@@ -82,9 +82,8 @@ namespace PeopleGroup
         private void ShowGroupClick(object sender, RoutedEventArgs e)
         {
             var bt = (sender as Button).Content as string;
-            // The group name is the button's content and is put into the query string without
-            // escaping.
-            this.NavigationService.Navigate(new Uri("/View/GroupView.xaml?groupName=" + bt, UriKind.Relative));
+            // The group name is the button's content and is put into the query string escaped.
+            this.NavigationService.Navigate(new Uri("/View/GroupView.xaml?groupName=" + Uri.EscapeDataString(bt), UriKind.Relative));
         }
 
         private void ApplicationBarIconButton_Click_1(object sender, EventArgs e)

@@ -127,7 +127,7 @@ namespace PeopleGroup.View
                 PeopleName.Text = String.Empty;
                 Email_Text.Text = String.Empty;
                 phoneText.Text = String.Empty;
-                this.NavigationService.Navigate(new Uri("/View/GroupView.xaml?groupName=" + group_name, UriKind.Relative));
+                this.NavigationService.Navigate(new Uri("/View/GroupView.xaml?groupName=" + Uri.EscapeDataString(group_name), UriKind.Relative));
             }
             else if (flag == "group")
             {
@@ -171,7 +171,7 @@ namespace PeopleGroup.View
             if (gvm.UpdatePeople(group_name, new_people))
             {
                 NavigationContext.QueryString["people_name"] = edit_people.Name;
-                this.NavigationService.Navigate(new Uri("/View/GroupView.xaml?groupName=" + group_name, UriKind.Relative));
+                this.NavigationService.Navigate(new Uri("/View/GroupView.xaml?groupName=" + Uri.EscapeDataString(group_name), UriKind.Relative));
             }
             else
             {

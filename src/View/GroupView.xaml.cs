@@ -110,7 +110,7 @@ namespace PeopleGroup.View
         //编辑本组联系人
         private void ApplicationBarIconButton_Click(object sender, EventArgs e)
         {
-            NavigationService.Navigate(new Uri("/View/EditPeople.xaml?groupName=" + NavigationContext.QueryString["groupName"], UriKind.Relative));
+            NavigationService.Navigate(new Uri("/View/EditPeople.xaml?groupName=" + Uri.EscapeDataString(NavigationContext.QueryString["groupName"]), UriKind.Relative));
         }
 
         private void EditPepoleClick(object sender, RoutedEventArgs e)
@@ -118,7 +118,7 @@ namespace PeopleGroup.View
             var btn = sender as Button;
             // The tapped button's content is the contact name, so two contacts with the same name
             // open the same edit entry.
-            NavigationService.Navigate(new Uri("/View/EditPeople.xaml?groupName=" + NavigationContext.QueryString["groupName"] + "&people_name=" + btn.Content, UriKind.Relative));
+            NavigationService.Navigate(new Uri("/View/EditPeople.xaml?groupName=" + Uri.EscapeDataString(NavigationContext.QueryString["groupName"]) + "&people_name=" + Uri.EscapeDataString((string)btn.Content), UriKind.Relative));
 
         }
 
