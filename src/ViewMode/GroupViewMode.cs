@@ -419,24 +419,24 @@ namespace PeopleGroup.ViewMode
 
             // 分组中邮件和电话的个数
 
-            if (oldpeople.Email == string.Empty && people.Email != string.Empty)
+            if (string.IsNullOrEmpty(oldpeople.Email) && !string.IsNullOrEmpty(people.Email))
             { 
                 // 原来为空,现在不为空
                 groups.Email_Num += 1;
             }
-            else if (oldpeople.Email != string.Empty && people.Email == string.Empty)
+            else if (!string.IsNullOrEmpty(oldpeople.Email) && string.IsNullOrEmpty(people.Email))
             {
                 // 原来不为空,现在为空
                 groups.Email_Num -= 1;
             }
 
-            if (oldpeople.Phone == string.Empty && people.Phone != string.Empty)
+            if (string.IsNullOrEmpty(oldpeople.Phone) && !string.IsNullOrEmpty(people.Phone))
             {
                 // 原来为空,现在不为空
                 groups.Phone_Num += 1;
             }
 
-            if (oldpeople.Phone != string.Empty && people.Phone == string.Empty)
+            if (!string.IsNullOrEmpty(oldpeople.Phone) && string.IsNullOrEmpty(people.Phone))
             {
                 // 原来不为空,现在为空
                 groups.Phone_Num -= 1;
