@@ -32,7 +32,6 @@ namespace PeopleGroup
             this.ContentPanel.DataContext = gvm.GroupList;
             smsTask = new SmsComposeTask();
             emailTask = new EmailComposeTask();
-            var app = Application.Current as App;
             // When the app bar has exactly four buttons, the fourth is replaced by an About
             // button; other counts are left alone.
             if (this.ApplicationBar.Buttons.Count == 4)
@@ -58,9 +57,8 @@ namespace PeopleGroup
             // Clears the content panel's vertical margin so the 480x80 ad fits in the panel at the
             // bottom.
             ContentPanel.Margin = new Thickness(12, 0, 12, 0);
-            Grid abPanel_tmp = this.abPanel;
             adControl.VerticalAlignment = System.Windows.VerticalAlignment.Bottom;
-            abPanel_tmp.Children.Add(adControl);
+            abPanel.Children.Add(adControl);
         }
 
         private void aboutbar_Click(Object sender, EventArgs e)

@@ -37,14 +37,10 @@ namespace PeopleGroup.GoogleApi
                 count++;
             }
 
-            // The encoded fields go in the query string; the UTF-8 bytes built below are never
-            // written to a request body.
+            // The encoded fields go in the query string.
             var request = WebRequest.Create(Server + "/accounts/ClientLogin?" + builder);
             request.Method = "POST";
             request.ContentType = "application/x-www-form-urlencoded";
-
-            var s = builder.ToString();
-            var bytes = Encoding.UTF8.GetBytes(s);
 
             // The callback runs on a background thread, so handlers must marshal to the UI thread
             // before touching controls.
@@ -59,8 +55,7 @@ namespace PeopleGroup.GoogleApi
                     {
                         using (var responseReader = new StreamReader(response.GetResponseStream()))
                         {
-                            var s1 = responseReader.ReadToEnd();
-                            callback(null, new GroupEventArgs { Response = s1 });
+                            callback(null, new GroupEventArgs { Response = responseReader.ReadToEnd() });
                         }
                     }
                 }
@@ -74,8 +69,7 @@ namespace PeopleGroup.GoogleApi
                 }
                 catch (Exception e)
                 {
-                    var msg = e.Message;
-                    callback(null, new GroupEventArgs { Error = e, ErrorMessage = msg, IsError = true });
+                    callback(null, new GroupEventArgs { Error = e, ErrorMessage = e.Message, IsError = true });
                 }
                 finally
                 {
@@ -104,8 +98,7 @@ namespace PeopleGroup.GoogleApi
                     {
                         using (var responseReader = new StreamReader(response.GetResponseStream()))
                         {
-                            var s = responseReader.ReadToEnd();
-                            callback(null, new GroupEventArgs { Response = s });
+                            callback(null, new GroupEventArgs { Response = responseReader.ReadToEnd() });
                         }
                     }
                 }
@@ -117,8 +110,7 @@ namespace PeopleGroup.GoogleApi
                 }
                 catch (Exception e)
                 {
-                    var msg = e.Message;
-                    callback(null, new GroupEventArgs { Error = e, ErrorMessage = msg, IsError = true });
+                    callback(null, new GroupEventArgs { Error = e, ErrorMessage = e.Message, IsError = true });
                 }
                 finally
                 {
@@ -147,8 +139,7 @@ namespace PeopleGroup.GoogleApi
                     {
                         using (var responseReader = new StreamReader(response.GetResponseStream()))
                         {
-                            var s = responseReader.ReadToEnd();
-                            callback(null, new GroupEventArgs { Response = s });
+                            callback(null, new GroupEventArgs { Response = responseReader.ReadToEnd() });
                         }
                     }
                 }
@@ -160,8 +151,7 @@ namespace PeopleGroup.GoogleApi
                 }
                 catch (Exception e)
                 {
-                    var msg = e.Message;
-                    callback(null, new GroupEventArgs { Error = e, ErrorMessage = msg, IsError = true });
+                    callback(null, new GroupEventArgs { Error = e, ErrorMessage = e.Message, IsError = true });
                 }
                 finally
                 {
@@ -177,7 +167,6 @@ namespace PeopleGroup.GoogleApi
         public static Dictionary<string, string> GetAllGroups(string groupstring)
         {
             XNamespace atom = "http://www.w3.org/2005/Atom";
-            XNamespace schema = "http://schemas.google.com/g/2005";
             var xroot = XElement.Parse(groupstring);
             var entries = from entry in xroot.Descendants(atom + "entry")
                           select entry;

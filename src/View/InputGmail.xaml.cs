@@ -174,8 +174,7 @@ namespace PeopleGroup.View
                     });
                     return;
                 }
-                var rr = args.Response;
-                List<People> peoples = GoogleApi.GoogleApi.GetAllContacts(rr);
+                List<People> peoples = GoogleApi.GoogleApi.GetAllContacts(args.Response);
                 
                 Thread createcontacts = new Thread(new ParameterizedThreadStart(this.createPeopleList));
                 createcontacts.IsBackground = true;
@@ -200,8 +199,7 @@ namespace PeopleGroup.View
                     });
                     return;
                 }
-                var rr = args.Response;
-                Ggroups = GoogleApi.GoogleApi.GetAllGroups(rr);
+                Ggroups = GoogleApi.GoogleApi.GetAllGroups(args.Response);
                 getAllGroupContacts(auth);
             });
         }
@@ -219,9 +217,8 @@ namespace PeopleGroup.View
                     });
                     return;
                 }
-                var rr = args.Response;
                 // Keys are group ids; "none" holds contacts that belong to no group.
-                Dictionary<string, List<People>> grouppeoples = GoogleApi.GoogleApi.getGroupPeople(rr);
+                Dictionary<string, List<People>> grouppeoples = GoogleApi.GoogleApi.getGroupPeople(args.Response);
                 // Creates an empty list when nothing was loaded, so the copies below have a
                 // target.
                 if (gvm.GroupList == null)

@@ -293,7 +293,7 @@ namespace PeopleGroup.ViewMode
             {
                 for (int j = 0; j < tempCollection.Count; j++)
                 {
-                  if(stemp.GetValue(i).ToString() == tempCollection.ElementAt(j).Name)
+                  if(stemp[i] == tempCollection.ElementAt(j).Name)
                   {
                     groups.Peoples.Add(tempCollection.ElementAt(j));
                   }
@@ -540,7 +540,7 @@ namespace PeopleGroup.ViewMode
                         {
                             for (int j = 0; j < tempCollection.Count; j++)
                             {
-                                if (stemp.GetValue(i).ToString() == tempCollection.ElementAt(j).Name)
+                                if (stemp[i] == tempCollection.ElementAt(j).Name)
                                 {
                                     groups.Peoples.Add(tempCollection.ElementAt(j));
                                 }

@@ -13,8 +13,7 @@ namespace PeopleGroup.Util.Converters
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            var visibility = (Visibility)Application.Current.Resources["PhoneLightThemeVisibility"];
-            return visibility;
+            return (Visibility)Application.Current.Resources["PhoneLightThemeVisibility"];
         }
 
         /// <summary>
