@@ -79,9 +79,9 @@ namespace PeopleGroup
 
         private void ShowGroupClick(object sender, RoutedEventArgs e)
         {
-            var bt = (sender as Button).Content as string;
+            var groupName = (sender as Button).Content as string;
             // The group name is the button's content and is put into the query string escaped.
-            this.NavigationService.Navigate(new Uri("/View/GroupView.xaml?groupName=" + Uri.EscapeDataString(bt), UriKind.Relative));
+            this.NavigationService.Navigate(new Uri("/View/GroupView.xaml?groupName=" + Uri.EscapeDataString(groupName), UriKind.Relative));
         }
 
         private void ApplicationBarIconButton_Click_1(object sender, EventArgs e)
@@ -109,8 +109,8 @@ namespace PeopleGroup
 
         private void EmailSendClick(object sender, RoutedEventArgs e)
         {
-            var bt = (sender as Button).Content as string;
-            string email = gvm.getGroupMail(bt);
+            var groupName = (sender as Button).Content as string;
+            string email = gvm.getGroupMail(groupName);
             // An empty string means no member of the group has an address, so the compose task is
             // not opened.
             if (email == string.Empty)
@@ -126,8 +126,8 @@ namespace PeopleGroup
 
         private void SmsSendClick(object sender, RoutedEventArgs e)
         {
-            var bt=(sender as Button).Content as string;
-            string phone = gvm.getGroupPhone(bt);
+            var groupName=(sender as Button).Content as string;
+            string phone = gvm.getGroupPhone(groupName);
             // An empty string means no member has a phone number, so no SMS is composed.
             if (phone == string.Empty)
             {

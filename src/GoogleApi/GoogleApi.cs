@@ -25,15 +25,15 @@ namespace PeopleGroup.GoogleApi
         {
             var builder = new StringBuilder();
             var count = 0;
-            var hd = new Dictionary<string, string>();
-            hd.Add("Email", Email);
-            hd.Add("Passwd", Password);
-            hd.Add("service", "cp");
-            hd.Add("source", "zenvatro-PeopleGroup-1");
-            foreach (var item in hd)
+            var fields = new Dictionary<string, string>();
+            fields.Add("Email", Email);
+            fields.Add("Passwd", Password);
+            fields.Add("service", "cp");
+            fields.Add("source", "zenvatro-PeopleGroup-1");
+            foreach (var item in fields)
             {
                 builder.AppendFormat("{0}={1}", item.Key, Uri.EscapeDataString(item.Value ?? ""));
-                if (count < hd.Count - 1) builder.Append("&");
+                if (count < fields.Count - 1) builder.Append("&");
                 count++;
             }
 
@@ -63,9 +63,9 @@ namespace PeopleGroup.GoogleApi
                 {
                     // For an HTTP error the server's response body is passed on as the message;
                     // otherwise the exception text is.
-                    var helper = e.Response != null ? new StreamReader(e.Response.GetResponseStream()).ReadToEnd() : e.Message;
+                    var errorMessage = e.Response != null ? new StreamReader(e.Response.GetResponseStream()).ReadToEnd() : e.Message;
                     if (e.Response != null) e.Response.Close();
-                    callback(null, new GroupEventArgs { Error = e, ErrorMessage = helper, IsError = true });
+                    callback(null, new GroupEventArgs { Error = e, ErrorMessage = errorMessage, IsError = true });
                 }
                 catch (Exception e)
                 {
@@ -104,9 +104,9 @@ namespace PeopleGroup.GoogleApi
                 }
                 catch (WebException e)
                 {
-                    var helper = e.Response != null ? new StreamReader(e.Response.GetResponseStream()).ReadToEnd() : e.Message;
+                    var errorMessage = e.Response != null ? new StreamReader(e.Response.GetResponseStream()).ReadToEnd() : e.Message;
                     if (e.Response != null) e.Response.Close();
-                    callback(null, new GroupEventArgs { Error = e, ErrorMessage = helper, IsError = true });
+                    callback(null, new GroupEventArgs { Error = e, ErrorMessage = errorMessage, IsError = true });
                 }
                 catch (Exception e)
                 {
@@ -145,9 +145,9 @@ namespace PeopleGroup.GoogleApi
                 }
                 catch (WebException e)
                 {
-                    var helper = e.Response != null ? new StreamReader(e.Response.GetResponseStream()).ReadToEnd() : e.Message;
+                    var errorMessage = e.Response != null ? new StreamReader(e.Response.GetResponseStream()).ReadToEnd() : e.Message;
                     if (e.Response != null) e.Response.Close();
-                    callback(null, new GroupEventArgs { Error = e, ErrorMessage = helper, IsError = true });
+                    callback(null, new GroupEventArgs { Error = e, ErrorMessage = errorMessage, IsError = true });
                 }
                 catch (Exception e)
                 {
@@ -194,7 +194,7 @@ namespace PeopleGroup.GoogleApi
             var xroot = XElement.Parse(contactString);
             var entries = from entry in xroot.Descendants(atom + "entry")
                           select entry;
-            List<People> vgs = new List<People>();
+            List<People> peoples = new List<People>();
             foreach (var entry in entries)
             {
                 if (entry.Element(atom + "title") != null && entry.Element(atom + "title").Value != String.Empty)
@@ -213,10 +213,10 @@ namespace PeopleGroup.GoogleApi
                     {
                         p.Phone = entry.Element(gd + "phoneNumber").Value;
                     }
-                    vgs.Add(p);
+                    peoples.Add(p);
                 }
             }
-            return vgs;
+            return peoples;
         }
 
         public static Dictionary<string, List<People>> getGroupPeople(string contactString)

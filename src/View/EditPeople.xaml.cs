@@ -153,8 +153,8 @@ namespace PeopleGroup.View
             // the person being edited.
             if (edit_people.Name != PeopleName.Text.Trim())
             {
-                Model.People g = gvm.getPeople(NavigationContext.QueryString["groupName"], PeopleName.Text.Trim());
-                if (g != null)
+                Model.People existingPeople = gvm.getPeople(NavigationContext.QueryString["groupName"], PeopleName.Text.Trim());
+                if (existingPeople != null)
                 {
                     MessageBox.Show("Group Name Is ave");
                     return;

@@ -305,9 +305,9 @@ namespace PeopleGroup.View
         private void Button_Click_3(object sender, RoutedEventArgs e)
         {
             // The row's phone button carries the number as content and the contact name in Tag.
-            var item = (Button)sender;
-            phoneTask.PhoneNumber = item.Content.ToString();
-            phoneTask.DisplayName = item.Tag.ToString();
+            var button = (Button)sender;
+            phoneTask.PhoneNumber = button.Content.ToString();
+            phoneTask.DisplayName = button.Tag.ToString();
             phoneTask.Show();
         }
 

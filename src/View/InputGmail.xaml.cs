@@ -104,10 +104,10 @@ namespace PeopleGroup.View
                     var result = args.Response;
                     // Only a response containing "Auth=" moves on to the choice screen; without it
                     // the loading view stays on screen and nothing else happens.
-                    int t = result.IndexOf("Auth=");
-                    if (t > -1)
+                    int authIndex = result.IndexOf("Auth=");
+                    if (authIndex > -1)
                     {
-                        auth = result.Substring(t);
+                        auth = result.Substring(authIndex);
                         showSel();
                     }
                 });

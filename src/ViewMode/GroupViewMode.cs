@@ -358,7 +358,7 @@ namespace PeopleGroup.ViewMode
             // 查找组
             Groups groups = getGroup(groupName);
 
-            string sphone = "";
+            string semail = "";
 
             if (groups != null && groups.Peoples != null && groups.Peoples.Count > 0)
             {
@@ -368,12 +368,12 @@ namespace PeopleGroup.ViewMode
                     if (people.Email != null && people.Email.Trim() != string.Empty)
                     {
                         // 加入邮件集合中
-                        sphone = sphone + people.Email + ";";
+                        semail = semail + people.Email + ";";
                     }
                 }
             }
 
-            return sphone;
+            return semail;
         }
 
 
@@ -500,7 +500,7 @@ namespace PeopleGroup.ViewMode
                 if (people != null && people.Name != null && people.Name != "")
                 {
                     // 联系人是否存在
-                    bool Exit = false;
+                    bool exists = false;
 
                     // A contact whose name already exists in the target group is skipped, not
                     // merged.
@@ -508,11 +508,11 @@ namespace PeopleGroup.ViewMode
                     {
                         if (p.Name == people.Name)
                         {
-                            Exit = true;
+                            exists = true;
                         }
                     }
 
-                    if (!Exit)
+                    if (!exists)
                     {
                         // The same People object is added, not a copy, so it is shared with the
                         // source group and an edit through one group shows in the other without
