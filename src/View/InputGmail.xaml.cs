@@ -94,7 +94,7 @@ namespace PeopleGroup.View
                     {
                         this.Dispatcher.BeginInvoke(() =>
                             {
-                                MessageBox.Show(MessageUtil.SINGIN_ERROR);
+                                MessageBox.Show(MessageUtil.SIGNIN_ERROR);
                                 showinput();
                             
                             });
