@@ -10,7 +10,7 @@ using Xunit;
 
 namespace PeopleGroup.Tests
 {
-    /// <summary>Job 12 through InputGmail, against the stand-in Google server on a free loopback port.</summary>
+    /// <summary>The Google import through InputGmail, against the stand-in Google server on a free loopback port.</summary>
     public class GoogleImportTests
     {
         static readonly string Address = StartServer();

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace PeopleGroup.Tests
 {
-    /// <summary>The main page's jobs, through the pages on the stand-in phone.</summary>
+    /// <summary>What the main page does, through the pages on the stand-in phone.</summary>
     public class MainPageTests
     {
         public MainPageTests() => Phone.Start();

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace PeopleGroup.Tests
 {
-    /// <summary>The rules under the jobs, through GroupViewMode, GoogleApi, IsoUtil and the converters.</summary>
+    /// <summary>The rules that the pages rest on, through GroupViewMode, GoogleApi, IsoUtil and the converters.</summary>
     public class RulesTests
     {
         readonly GroupViewMode gvm = GroupViewMode.CreateInstance();
